@@ -123,6 +123,8 @@ namespace Cherry.Wpf.CustomGridView
             if (_isInside_Columns_CollectionChanged)
                 return;
 
+            _isInside_columnDescriptors_CollectionChanged = true;
+
             if (e.Action == NotifyCollectionChangedAction.Add)
             {
                 Int32 offset = 0;
@@ -148,7 +150,7 @@ namespace Cherry.Wpf.CustomGridView
                     ColumnDescriptor oldDescriptor = oldItem as ColumnDescriptor;
                     if (oldDescriptor != null)
                     {
-                        // do nothing
+                        _gridView.Columns.RemoveAt(e.OldStartingIndex);
                     }
                 }
             }
@@ -178,6 +180,8 @@ namespace Cherry.Wpf.CustomGridView
                     }
                 }
             }
+
+            _isInside_columnDescriptors_CollectionChanged = false;
         }
         private void SetColumns(GridView gridView, ObservableCollection<ColumnDescriptor> columnDescriptors)
         {

@@ -115,9 +115,8 @@ namespace Cherry.Wpf.CustomGridView
 				if (gridViewBehavior != null)
 					gridViewBehavior.Dispose();
 
-				// A ParentListView change does nothing, so set ParentListView before
-				// GridViewModel. If the model comes first, this lookup returns null and no
-				// behavior is built.
+				// If the model comes first, this lookup returns null and no behavior is built
+				// until ParentListView is set.
 				ListView myListView = GetParentListView(sender);
 
 				if (myListView != null && newGridViewModel != null)
@@ -146,10 +145,35 @@ namespace Cherry.Wpf.CustomGridView
 			obj.SetValue(ParentListViewProperty, value);
 		}
 
+		/// <summary>
+		/// Each list change rebuilds the behavior, as a model change does, so the list and the
+		/// model can be set in either order.
+		/// </summary>
 		private static void OnParentListViewChanged(DependencyObject sender, DependencyPropertyChangedEventArgs e)
 		{
 			if (sender is GridView)
 			{
+				GridView myGridView = sender as GridView;
+
+				ListView newListView = e.NewValue as ListView;
+
+				GridViewBehavior gridViewBehavior = GetGridViewBehavior(myGridView);
+
+				if (gridViewBehavior != null)
+					gridViewBehavior.Dispose();
+
+				GridViewModel myGridViewModel = GetGridViewModel(sender);
+
+				if (newListView != null && myGridViewModel != null)
+				{
+					GridViewBehavior behavior = new GridViewBehavior(newListView, myGridView, myGridViewModel);
+
+					SetGridViewBehavior(sender, behavior);
+				}
+				else
+				{
+					SetGridViewBehavior(sender, null);
+				}
 			}
 		}
 

@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace GridViewExample
+{
+    public partial class App : Application
+    {
+    }
+}
