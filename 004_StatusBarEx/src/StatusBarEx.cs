@@ -109,12 +109,14 @@ namespace StatusBarEx
 
         /// <summary>
         /// ItemsSource has to be cleared before base.Items is changed, because WPF rejects direct
-        /// item edits while ItemsSource is set. With no user items, the default item from
-        /// generic.xaml is shown instead.
+        /// item edits while ItemsSource is set, and it is set back only after the last item has
+        /// left base.Items, because WPF refuses an ItemsSource while Items holds an item. With no
+        /// user items, the default item from generic.xaml is shown instead.
         /// </summary>
         void _Items_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
-            ItemsSource = Items.Count == 0 ? DefaultList : null;
+            if (Items.Count != 0)
+                ItemsSource = null;
 
             // Add and Remove changes are copied into the base Items collection here.
             if (e.Action == NotifyCollectionChangedAction.Add)
@@ -127,6 +129,9 @@ namespace StatusBarEx
                 foreach (var item in e.OldItems)
                     base.Items.Remove(item);
             }
+
+            if (Items.Count == 0)
+                ItemsSource = DefaultList;
         }
 
         public void ShowError_Animate(string text)

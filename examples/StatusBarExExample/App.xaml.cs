@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace StatusBarExExample
+{
+    public partial class App : Application
+    {
+    }
+}
