@@ -53,14 +53,14 @@ namespace GarraTix.Windows.DragDrop
             get { return _sourceData; }
         }
 
-        DragDropEffects IDropTargetDataInfo.Effects { get; set; }
+        public DragDropEffects Effects { get; set; }
 
         IDropTargetInsertionInfo IDropTargetDataInfo.InsertionInfo
         {
             get { return InsertionInfo; }
         }
 
-        bool IDropTargetDataInfo.Ignore { get; set; }
+        public bool Ignore { get; set; }
 
         object IDropTargetDataInfo.DropTargetTag { get; set;}
 

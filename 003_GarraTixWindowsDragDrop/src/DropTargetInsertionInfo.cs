@@ -14,7 +14,7 @@ namespace GarraTix.Windows.DragDrop
             get;
             set;
         }
-        int IDropTargetInsertionInfo.DropItemIndex
+        public int DropItemIndex
         {
             get;
             set;

@@ -7,6 +7,7 @@ namespace GarraTix.Windows.DragDrop
     using System.Windows;
     using System.Windows.Media;
     using GarraTix.Windows.DragDrop.Helpers;
+    using GarraTix.Windows.DragDrop.Implementation;
 
     public class InsertionVisualFeedback : VisualFeedbackBase
     {

@@ -111,7 +111,7 @@ internal static class DragDropHelpers {
     /// The point must be relative to the container: for a height of 40, Y 19.9 is in the first half
     /// and Y 20 is not.
     /// </summary>
-    public static bool IsInFirstHalf(FrameworkElement container, Point clickedPoint, bool hasVerticalOrientation) {
+    public static bool IsInFirstHalf(this FrameworkElement container, Point clickedPoint, bool hasVerticalOrientation) {
         if (hasVerticalOrientation) {
             return (clickedPoint.Y < container.ActualHeight / 2);
         }
@@ -124,7 +124,7 @@ internal static class DragDropHelpers {
     /// Only the direct visual parent is read; a null container or any other panel type yields
     /// vertical.
     /// </summary>
-    public static bool HasVerticalOrientation(FrameworkElement itemContainer) {
+    public static bool HasVerticalOrientation(this FrameworkElement itemContainer) {
         bool hasVerticalOrientation = true;
 
         if (itemContainer != null) {

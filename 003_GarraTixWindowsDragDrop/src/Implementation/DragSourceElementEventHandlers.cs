@@ -274,7 +274,7 @@ namespace GarraTix.Windows.DragDrop.Implementation
                     dropTargetInfo);
 
                 // Only a handled info replaces the preview and cursor offset. Otherwise defaults
-                // are applied again on every tick.
+                // are applied again on every tick, unless a drop target handles the feedback.
                 if (info.Handled == true)
                 {
                     _dragDropInfo.SetVisualFeedback(info);
@@ -291,7 +291,7 @@ namespace GarraTix.Windows.DragDrop.Implementation
                         e.Handled = true;
                     }
                 }
-                else
+                else if (!_dragDropInfo.IsTargetHandlingVisualFeedback)
                 {
                     // set default visual feedback or none (for this DD operation)
                     _dragDropInfo.SetDefaultVisualFeedback();

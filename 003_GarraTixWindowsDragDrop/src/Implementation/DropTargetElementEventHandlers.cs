@@ -225,6 +225,7 @@ namespace GarraTix.Windows.DragDrop.Implementation
             // Unlike enter, leave and over, drop does not update _LastKeyStates, so the value from
             // the final drag-over reaches the handler as PrevKeyStates.
             if (_dragDropInfo != null) _dragDropInfo.CurrentDropTargetDataInfo = null;
+            DragOverTargetElementEventHandlers_New.DragOverTarget_PreviewDragDrop(sender, e);
             FindNextDropTarget(e.OriginalSource as UIElement, info =>
             {
                 DragDrop.SetIsDragOver(info.Element, false);

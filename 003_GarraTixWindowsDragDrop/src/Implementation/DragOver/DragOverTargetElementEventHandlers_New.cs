@@ -230,9 +230,9 @@ internal class DragOverTargetElementEventHandlers_New {
                     // If the original event element is the same as this element
                     // then stop anymore processing and return (?why?)
                     if (dragOverInfo.Element == sender) {
-                        // Stopping here ends the walk at the element that raised the event, which
-                        // also skips clearing its IsDragOver flag below; ancestors keep their
-                        // entries.
+                        // Stopping here ends the walk at the element that raised the event, after
+                        // clearing its IsDragOver flag; ancestors keep their entries.
+                        DragDrop.SetIsDragOver(currentElement, false);
                         return true;
                     }
                 }

@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace DragDropExample
+{
+    public partial class App : Application
+    {
+    }
+}
