@@ -105,12 +105,14 @@ namespace Tests
         }
 
         [Fact]
-        public void DeletingTheFolderReportsItUnavailable()
+        public void FolderAvailabilityFollowsTheFolder()
         {
             StartService();
             Directory.Delete(folder, true);
-
             Assert.True(WaitFor(() => { lock (subscriber) return subscriber.Availability.Contains(Tuple.Create(false, folder)); }));
+
+            Directory.CreateDirectory(folder);
+            Assert.True(WaitFor(() => { lock (subscriber) return subscriber.Availability.Contains(Tuple.Create(true, folder)); }));
             service.Dispose();
         }
 

@@ -22,7 +22,7 @@ namespace ShellLib
         /// Marshal.SizeOf give the byte count the shell expects in cbfileInfo.
         /// </summary>
         [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Auto)]
-        private struct SHFILEINFO
+        internal struct SHFILEINFO
         {
             /// <summary>
             /// C# structs of this language version cannot declare a parameterless constructor, so a
@@ -43,7 +43,7 @@ namespace ShellLib
 
         [DllImport("shell32.dll", EntryPoint = "SHGetFileInfo",
             CharSet = CharSet.Auto)]
-        static extern Int32 SHGetFileInfo(string pszPath,
+        internal static extern Int32 SHGetFileInfo(string pszPath,
             Int32 dwFileAttributes,
             out SHFILEINFO psfi,
             uint cbfileInfo, SHGFI uFlags);
@@ -54,7 +54,7 @@ namespace ShellLib
         /// SmallIcon is not set.
         /// </summary>
         [Flags]
-        private enum SHGFI
+        internal enum SHGFI
         {
             /// <summary>get icon</summary>
             Icon = 0x000000100,
