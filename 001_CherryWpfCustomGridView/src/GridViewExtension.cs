@@ -295,7 +295,7 @@ namespace Cherry.Wpf.CustomGridView
 
 								binding.Path = new PropertyPath("ActualWidth");
 
-								binding.Mode = BindingMode.TwoWay;
+								binding.Mode = BindingMode.OneWay;
 
 								binding.Source = listView;
 
