@@ -38,6 +38,7 @@ namespace GarraTix.Windows.DragDrop.Implementation
         public IDropTargetDataInfo CurrentDropTargetDataInfo { get; set; }
 
         public bool IsTargetHandlingVisualFeedback { get; set; }
+        public double TargetVisualFeedbackOpacity { get; set; }
 
         public DragDropInfo(object sender, MouseButtonEventArgs e)
         {

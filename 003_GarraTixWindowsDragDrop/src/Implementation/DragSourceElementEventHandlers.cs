@@ -248,14 +248,14 @@ namespace GarraTix.Windows.DragDrop.Implementation
             {
                 #region Handle over another window of the same app
                 // Outside the app's windows the preview is made invisible and no handler feedback
-                // is asked for.
+                // is asked for. Inside them it keeps the opacity a handling drop target gave it.
                 if (!IsMouseOverAnyWindowOfThisApp())
                 {
                     DragVisualFeedback.Instance.Opacity = 0.0;
                     return;
                 }
                 else
-                    DragVisualFeedback.Instance.Opacity = 1.0;
+                    DragVisualFeedback.Instance.Opacity = _dragDropInfo.IsTargetHandlingVisualFeedback ? _dragDropInfo.TargetVisualFeedbackOpacity : 1.0;
                 #endregion
 
                 IDragVisualFeedbackInfo info = _dragDropInfo.GetCurrentVisualFeedback();

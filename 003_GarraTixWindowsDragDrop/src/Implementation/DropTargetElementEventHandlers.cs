@@ -186,7 +186,11 @@ namespace GarraTix.Windows.DragDrop.Implementation
         }
         public static void DropTarget_PreviewDragLeave(object sender, DragEventArgs e)
         {
-            if (_dragDropInfo != null) _dragDropInfo.CurrentDropTargetDataInfo = null;
+            if (_dragDropInfo != null)
+            {
+                _dragDropInfo.CurrentDropTargetDataInfo = null;
+                _dragDropInfo.IsTargetHandlingVisualFeedback = false;
+            }
             _LastKeyStates = e.KeyStates;
             DragOverTargetElementEventHandlers_New.DragOverTarget_PreviewDragLeave(sender, e);
 
@@ -374,6 +378,7 @@ namespace GarraTix.Windows.DragDrop.Implementation
                     info.DropFeedbackHandler.OnFeedbackRequest(dropDataInfo, visualFeedback);
 
                     _dragDropInfo.IsTargetHandlingVisualFeedback = true;
+                    _dragDropInfo.TargetVisualFeedbackOpacity = visualFeedback.Opacity;
                     _dragDropInfo.SetVisualFeedback(visualFeedback);
                 }
                 else
