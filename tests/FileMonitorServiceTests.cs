@@ -14,6 +14,7 @@ namespace Tests
         {
             public readonly List<IList<FileChangeInfo>> Batches = new List<IList<FileChangeInfo>>();
             public readonly List<Tuple<bool, string>> Availability = new List<Tuple<bool, string>>();
+            public bool Throws;
 
             public void OnFolderAvailabilityChanged(bool isExists, string folderPath)
             {
@@ -23,6 +24,7 @@ namespace Tests
             public void OnNewChanges(IList<FileChangeInfo> changes)
             {
                 lock (this) Batches.Add(changes);
+                if (Throws) throw new InvalidOperationException("subscriber failed");
             }
 
             public List<FileChangeInfo> Changes
@@ -113,6 +115,18 @@ namespace Tests
 
             Directory.CreateDirectory(folder);
             Assert.True(WaitFor(() => { lock (subscriber) return subscriber.Availability.Contains(Tuple.Create(true, folder)); }));
+            service.Dispose();
+        }
+
+        [Fact]
+        public void ASubscriberThatThrowsStillHearsLaterChanges()
+        {
+            subscriber.Throws = true;
+            StartService();
+            File.WriteAllText(Path.Combine(folder, "a.txt"), "x");
+            Assert.True(WaitFor(() => subscriber.Changes.Any(c => c.Name == "a.txt")));
+            File.WriteAllText(Path.Combine(folder, "b.txt"), "x");
+            Assert.True(WaitFor(() => subscriber.Changes.Any(c => c.Name == "b.txt")));
             service.Dispose();
         }
 

@@ -67,7 +67,13 @@ namespace GarraTix.IO.FileMonitor
             {
                 try
                 {
-                    _info.StartMonitoring(NewChangesAvailableHandler, PathAvailabilityChangedHandler);
+                    // Under the lock that disposal takes, and skipped once stopped, so a Dispose
+                    // that comes first leaves no watcher behind.
+                    lock (_locker)
+                    {
+                        if (!_isStopped)
+                            _info.StartMonitoring(NewChangesAvailableHandler, PathAvailabilityChangedHandler);
+                    }
                 }
                 catch (Exception ex)
                 {
@@ -94,7 +100,10 @@ namespace GarraTix.IO.FileMonitor
                     {
                         try
                         {
-                            _info.Dispose();
+                            lock (_locker)
+                            {
+                                _info.Dispose();
+                            }
                         }
                         catch (Exception ex)
                         {
@@ -206,7 +215,14 @@ namespace GarraTix.IO.FileMonitor
                 }
             }
 
-            itemToProcess.Info.Subscriber.OnNewChanges(changesToProcess);
+            // A failing subscriber must not end the processing thread.
+            try
+            {
+                itemToProcess.Info.Subscriber.OnNewChanges(changesToProcess);
+            }
+            catch (Exception)
+            {
+            }
         }
 
         /// <summary>
@@ -217,7 +233,13 @@ namespace GarraTix.IO.FileMonitor
         {
             ThreadPool.QueueUserWorkItem((o) =>
             {
-                info.Subscriber.OnFolderAvailabilityChanged(isExist, info.FolderPath);
+                try
+                {
+                    info.Subscriber.OnFolderAvailabilityChanged(isExist, info.FolderPath);
+                }
+                catch (Exception)
+                {
+                }
             });
         }
 

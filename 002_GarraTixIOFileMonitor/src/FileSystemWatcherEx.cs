@@ -97,8 +97,17 @@ namespace GarraTix.IO.FileMonitor
             // set up.
             _timer = new Timer(TimerTick, null, 0, _info.Interval);
             _fileSystemWatcher = new FileSystemWatcher();
-            // Setting Path throws if the folder does not exist, which aborts construction.
-            _fileSystemWatcher.Path = _info.FolderPath;
+            // Setting Path throws if the folder does not exist, which aborts construction; the
+            // timer is stopped first, as no caller holds this object to dispose it.
+            try
+            {
+                _fileSystemWatcher.Path = _info.FolderPath;
+            }
+            catch
+            {
+                _timer.Dispose();
+                throw;
+            }
             _fileSystemWatcher.Created += _fileSystemWatcher_Created;
             _fileSystemWatcher.Deleted += _fileSystemWatcher_Deleted;
             _fileSystemWatcher.Changed += _fileSystemWatcher_Changed;
@@ -172,8 +181,12 @@ namespace GarraTix.IO.FileMonitor
 
             _fileSystemWatcher.Dispose();
 
-            // Only NewChangesAvailable is cleared; the other event subscriptions remain.
-            NewChangesAvailable = null;
+            // Only NewChangesAvailable is cleared; the other event subscriptions remain. It is
+            // cleared under the lock, so a running tick never invokes it after its null check.
+            lock (_locker)
+            {
+                NewChangesAvailable = null;
+            }
         }
 
         public void Dispose()
