@@ -24,6 +24,9 @@ namespace Cherry.Wpf.CustomGridView
         private Boolean _isDisposed = false;
         private GridViewColumnHeader _currentSortedColumnHeader;
         private ColumnDescriptor _currentSortedColumnVm;
+        // The descriptor collection the handler was added to, so it is removed from that one
+        // after the model replaces its Columns.
+        private ObservableCollection<ColumnDescriptor> _columnDescriptors;
         public GridViewBehavior(ListView listView, GridView gridView, GridViewModel gridViewModel)
         {
             _listView = listView;
@@ -91,12 +94,13 @@ namespace Cherry.Wpf.CustomGridView
         }
         private void SetCollectionChangeHandlers(GridView gridView, GridViewModel info)
         {
+            _columnDescriptors = info.Columns;
             info.Columns.CollectionChanged += new NotifyCollectionChangedEventHandler(columnDescriptors_CollectionChanged);
             gridView.Columns.CollectionChanged += new NotifyCollectionChangedEventHandler(Columns_CollectionChanged);
         }
         private void UnSetCollectionChangeHandlers(GridView gridView, GridViewModel info)
         {
-            info.Columns.CollectionChanged -= new NotifyCollectionChangedEventHandler(columnDescriptors_CollectionChanged);
+            _columnDescriptors.CollectionChanged -= new NotifyCollectionChangedEventHandler(columnDescriptors_CollectionChanged);
             gridView.Columns.CollectionChanged -= new NotifyCollectionChangedEventHandler(Columns_CollectionChanged);
         }
         private void Columns_CollectionChanged(Object sender, NotifyCollectionChangedEventArgs e)
@@ -258,6 +262,7 @@ namespace Cherry.Wpf.CustomGridView
             {
                 _listView.RemoveHandler(ButtonBase.ClickEvent, new RoutedEventHandler(ColumnHeader_Click));
                 UnSetCollectionChangeHandlers(_gridView, _gridViewModel);
+                _gridViewModel.PropertyChanged -= new PropertyChangedEventHandler(_gridViewModel_PropertyChanged);
                 _gridView.Columns.Clear();
 
                 _isDisposed = true;

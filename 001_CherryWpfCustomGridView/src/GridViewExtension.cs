@@ -62,11 +62,23 @@ namespace Cherry.Wpf.CustomGridView
 
 				GridViewExtensionInfo newInfo = e.NewValue as GridViewExtensionInfo;
 
-				// The new behavior goes into GridViewBehaviorProperty in place of whatever was
-				// stored there before.
-				GridViewBehavior behavior = new GridViewBehavior(newInfo.ParentListView,  myGridView, newInfo.GridViewModel);
+				// The behavior stored before is disposed, and the new one goes into
+				// GridViewBehaviorProperty in its place; a cleared info leaves none.
+				GridViewBehavior gridViewBehavior = GetGridViewBehavior(myGridView);
 
-				SetGridViewBehavior(sender, behavior);
+				if (gridViewBehavior != null)
+					gridViewBehavior.Dispose();
+
+				if (newInfo != null)
+				{
+					GridViewBehavior behavior = new GridViewBehavior(newInfo.ParentListView,  myGridView, newInfo.GridViewModel);
+
+					SetGridViewBehavior(sender, behavior);
+				}
+				else
+				{
+					SetGridViewBehavior(sender, null);
+				}
 			}
 		}
 
