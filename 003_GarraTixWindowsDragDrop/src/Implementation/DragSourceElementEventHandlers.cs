@@ -87,9 +87,9 @@ namespace GarraTix.Windows.DragDrop.Implementation
 
         public static void DragSource_PreviewMouseMove(object sender, MouseEventArgs e)
         {
-            // Only moves raised directly by the source element count, so moves bubbling up from
-            // child elements cannot start a drag.
-            if (sender != e.Source)
+            // Only the source element that took the mouse down handles the move, so an outer drag
+            // source does not start the drag of an inner one; moves over its children count.
+            if (_dragDropInfo != null && sender != _dragDropInfo.DragSourceElement)
                 return;
 
             if (_dragDropInfo != null && !_dragDropInfo.IsDragActive)
@@ -211,9 +211,9 @@ namespace GarraTix.Windows.DragDrop.Implementation
 
         #region Added 1.12 handling some drag drop view window cases
         /// <summary>
-        /// Tests the screen cursor against each app window's Left, Top and actual size, skipping
-        /// the drag window, which would otherwise always contain the cursor. Any failure counts as
-        /// not over a window.
+        /// Tests the screen cursor against each shown app window's Left, Top and actual size,
+        /// skipping the drag window, which would otherwise always contain the cursor. Any failure
+        /// counts as not over a window.
         /// </summary>
         private static bool IsMouseOverAnyWindowOfThisApp()
         {
@@ -227,10 +227,14 @@ namespace GarraTix.Windows.DragDrop.Implementation
                     {
                         foreach (System.Windows.Window wnd in app.Windows)
                         {
-                            if (wnd != DragVisualFeedback.Instance.DragWindowHandle)
+                            PresentationSource source = PresentationSource.FromVisual(wnd);
+                            if (wnd != DragVisualFeedback.Instance.DragWindowHandle && source != null)
                             {
-                                if (p.X >= wnd.Left && p.X <= wnd.Left + wnd.ActualWidth &&
-                                    p.Y >= wnd.Top && p.Y <= wnd.Top + wnd.ActualHeight)
+                                // The cursor comes in screen pixels; the window's bounds are in
+                                // device-independent units.
+                                Point pt = source.CompositionTarget.TransformFromDevice.Transform(new Point(p.X, p.Y));
+                                if (pt.X >= wnd.Left && pt.X <= wnd.Left + wnd.ActualWidth &&
+                                    pt.Y >= wnd.Top && pt.Y <= wnd.Top + wnd.ActualHeight)
                                     return true;
                             }
                         }

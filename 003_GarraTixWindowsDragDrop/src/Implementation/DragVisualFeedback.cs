@@ -127,9 +127,6 @@ namespace GarraTix.Windows.DragDrop.Implementation
                 _dragdropWindow.ContentTemplate = ContentTemplate;
                 _dragdropWindow.Opacity = Opacity;
                 UpdateWindowLocation();
-                // Creating the window resets any offset a handler set before Show.
-                CursorPositionX = -8;
-                CursorPositionY = -8;
             }
         }
 
@@ -181,7 +178,7 @@ namespace GarraTix.Windows.DragDrop.Implementation
 
         /// <summary>
         /// Closes and discards the window, so the next Show builds a fresh one. The stored Content
-        /// and ContentTemplate values are kept.
+        /// and ContentTemplate values are kept; the offsets go back to -8 for the next drag.
         /// </summary>
         public void Hide()
         {
@@ -191,6 +188,8 @@ namespace GarraTix.Windows.DragDrop.Implementation
                 _dragdropWindow.ContentTemplate = null;
                 _dragdropWindow.Close();
                 _dragdropWindow = null;
+                CursorPositionX = -8;
+                CursorPositionY = -8;
             }
         }
 

@@ -138,15 +138,18 @@ namespace GarraTix.Windows.DragDrop.Implementation
                 if (v.Equals("FileContents")) continue;
                 if (v.Equals("FileGroupDescriptorW"))
                 {
+                    // The data is a FILEGROUPDESCRIPTORW: the item count, then the descriptors.
                     var stream = dataObject.GetData(v) as System.IO.MemoryStream;
+                    if (stream == null) break;
                     byte[] b = new byte[stream.Length];
                     stream.Read(b, 0, b.Length);
                     stream.Close();
-                    var mx = new STGMEDIUM();
+                    var mx = new FILEDESCRIPTORW();
                     var size = Marshal.SizeOf(mx);
+                    if (b.Length < 4 + size) break;
                     var ptr = Marshal.AllocHGlobal(size);
-                    Marshal.Copy(b, 0, ptr, size);
-                    mx = (STGMEDIUM)Marshal.PtrToStructure(ptr, mx.GetType());
+                    Marshal.Copy(b, 4, ptr, size);
+                    mx = (FILEDESCRIPTORW)Marshal.PtrToStructure(ptr, mx.GetType());
                     Marshal.FreeHGlobal(ptr);
                     break;
                 }
