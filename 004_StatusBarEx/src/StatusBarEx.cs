@@ -118,7 +118,7 @@ namespace StatusBarEx
             if (Items.Count != 0)
                 ItemsSource = null;
 
-            // Add and Remove changes are copied into the base Items collection here.
+            // Add, Remove and Reset changes are copied into the base Items collection here.
             if (e.Action == NotifyCollectionChangedAction.Add)
             {
                 foreach (var item in e.NewItems)
@@ -128,6 +128,11 @@ namespace StatusBarEx
             {
                 foreach (var item in e.OldItems)
                     base.Items.Remove(item);
+            }
+            else if (e.Action == NotifyCollectionChangedAction.Reset)
+            {
+                ItemsSource = null;
+                base.Items.Clear();
             }
 
             if (Items.Count == 0)
