@@ -162,7 +162,7 @@ namespace GarraTix.Windows.DragDrop.Implementation
             // the new element.
             if (_dragDropInfo != null) _dragDropInfo.CurrentDropTargetDataInfo = null;
             _LastKeyStates = e.KeyStates;
-            DragOverTargetElementEventHandlers_New.DragOverTarget_PreviewDragEnter(sender, e);
+            DragOverTargetElementEventHandlers.DragOverTarget_PreviewDragEnter(sender, e);
             // checkStartElement: true lets the element under the pointer be a drop target itself.
             // A handler that sets Ignore makes the predicate return false; any other outcome
             // returns true, including InvokeHandler returning false.
@@ -195,7 +195,7 @@ namespace GarraTix.Windows.DragDrop.Implementation
                 _dragDropInfo.IsTargetHandlingVisualFeedback = false;
             }
             _LastKeyStates = e.KeyStates;
-            DragOverTargetElementEventHandlers_New.DragOverTarget_PreviewDragLeave(sender, e);
+            DragOverTargetElementEventHandlers.DragOverTarget_PreviewDragLeave(sender, e);
 
             FindNextDropTarget(e.OriginalSource as UIElement, info =>
             {
@@ -232,7 +232,7 @@ namespace GarraTix.Windows.DragDrop.Implementation
             // Unlike enter, leave and over, drop does not update _LastKeyStates, so the value from
             // the final drag-over reaches the handler as PrevKeyStates.
             if (_dragDropInfo != null) _dragDropInfo.CurrentDropTargetDataInfo = null;
-            DragOverTargetElementEventHandlers_New.DragOverTarget_PreviewDragDrop(sender, e);
+            DragOverTargetElementEventHandlers.DragOverTarget_PreviewDragDrop(sender, e);
             FindNextDropTarget(e.OriginalSource as UIElement, info =>
             {
                 DragDrop.SetIsDragOver(info.Element, false);
@@ -266,7 +266,7 @@ namespace GarraTix.Windows.DragDrop.Implementation
         public static void DropTarget_PreviewDragOver(object sender, DragEventArgs e)
         {
             _LastKeyStates = e.KeyStates;
-            DragOverTargetElementEventHandlers_New.DragOverTarget_PreviewDragOver(sender, e);
+            DragOverTargetElementEventHandlers.DragOverTarget_PreviewDragOver(sender, e);
             // This clear runs after the drag-over-target call; HandleDropTargetDragOver records
             // the newly consulted target again.
             if (_dragDropInfo != null) _dragDropInfo.CurrentDropTargetDataInfo = null;

@@ -17,7 +17,7 @@ using GarraTix.Windows.DragDrop.Helpers;
 
 namespace GarraTix.Windows.DragDrop.Implementation.DragOver;
 
-internal class DragOverTargetElementEventHandlers_New {
+internal class DragOverTargetElementEventHandlers {
     #region Classes
 
     /// <summary>
