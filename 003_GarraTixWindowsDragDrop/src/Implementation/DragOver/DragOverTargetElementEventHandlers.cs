@@ -114,7 +114,7 @@ internal class DragOverTargetElementEventHandlers {
         // is raised in below.
         FindNextDragOverTargetElement(e.OriginalSource as UIElement, (currentElement) => {
 
-            // Event 9.2.2: Get and initialize various handlers if not yet done.
+            // Get and initialize various handlers if not yet done.
 
             IDragOverHandler dragOverTargetHandler = DragDrop.GetDragOverHandler(currentElement) as IDragOverHandler;
 
@@ -146,7 +146,7 @@ internal class DragOverTargetElementEventHandlers {
                 });
             }
 
-            // Event 9.2.1: Set IsDragOver flag on the element
+            // Set IsDragOver flag on the element
             // In wpf it is done as false at start which is probably useless
             // Here we set it as true
             DragDrop.SetIsDragOver(currentElement, true);
@@ -155,7 +155,7 @@ internal class DragOverTargetElementEventHandlers {
 
         }, checkStartElement: true);
 
-        // Event 9.3.2: Call the Drag-Over events Target's DropTarget-Drag-Enter event handler
+        // Call the Drag-Over events Target's DropTarget-Drag-Enter event handler
        foreach(var dragOverInfo in DragOverElements) {
             // Only elements that got a handler are listed; a fresh DragOverInfo is built per call.
             dragOverInfo.Handler.OnDragEnter(new DragOverInfo(_dragSourceDataInfo, dragOverInfo.Element));
@@ -164,7 +164,7 @@ internal class DragOverTargetElementEventHandlers {
 
     // Executes on the 'PreviewDragOver' event of the DragOverTarget (immediately before DragOver)
     public static void DragOverTarget_PreviewDragOver(object sender, DragEventArgs e) {
-        // Event 9.3.2: Call the Drag-Over events Target's DropTarget-Drag-Over event handler
+        // Call the Drag-Over events Target's DropTarget-Drag-Over event handler
         // but only on those elements that have registered handlers, i.e., who was registered in DragEnter
         foreach (var dragOverInfo in DragOverElements) {
             // call the DragOver handler of the elements
@@ -238,7 +238,7 @@ internal class DragOverTargetElementEventHandlers {
                 }
             }
 
-            // Event 9.4.1: Set IsDragOver flag on the element
+            // Set IsDragOver flag on the element
 
             DragDrop.SetIsDragOver(currentElement, false);
 
