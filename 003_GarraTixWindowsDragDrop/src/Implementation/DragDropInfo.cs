@@ -31,7 +31,7 @@ namespace GarraTix.Windows.DragDrop.Implementation
         public bool IsMiddleMouseButtonDragEnabled { get; private set; }
         private double DragWindowOpacity = 1.0;
 
-        Rectangle bla;
+        Rectangle DragSourceSnapshot;
 
         public VisualBrush DragSourceVisualBrush { get; private set; }
 
@@ -142,7 +142,7 @@ namespace GarraTix.Windows.DragDrop.Implementation
             if (el != null)
             {
                 DragSourceVisualBrush = new VisualBrush(el);
-                bla = new Rectangle() {
+                DragSourceSnapshot = new Rectangle() {
                     Fill = DragSourceVisualBrush,
                     Width = el.ActualWidth,
                     Height = el.ActualHeight
@@ -179,7 +179,7 @@ namespace GarraTix.Windows.DragDrop.Implementation
             else if (IsDefaultVisualFeedbackEnabled)
             {
                 DragVisualFeedback.Instance.ContentTemplate = null;
-                DragVisualFeedback.Instance.Content = bla;
+                DragVisualFeedback.Instance.Content = DragSourceSnapshot;
             }
             else
             {
