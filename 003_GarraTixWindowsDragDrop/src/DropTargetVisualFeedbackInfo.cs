@@ -1,5 +1,6 @@
 using System.Windows;
 using System.Windows.Input;
+using GarraTix.Windows.DragDrop.Implementation;
 
 namespace GarraTix.Windows.DragDrop
 {
@@ -14,7 +15,7 @@ namespace GarraTix.Windows.DragDrop
         /// </summary>
         public DropTargetVisualFeedbackInfo()
         {
-            ((IDragVisualFeedbackInfo)this).Opacity = 0.5;
+            ((IDragVisualFeedbackInfo)this).Opacity = DragDropConstants.VisualFeedbackOpacity;
         }
 
         #region IDragVisualFeedbackInfo Members
