@@ -131,25 +131,24 @@ namespace GarraTix.Windows.DragDrop.Implementation
         }
         private static void EnumDataObjects(System.Windows.IDataObject dataObject)
         {
-            var oo = dataObject.GetFormats();
-            var count = oo.Length;
-            foreach (var v in oo)
+            var formats = dataObject.GetFormats();
+            foreach (var format in formats)
             {
-                if (v.Equals("FileContents")) continue;
-                if (v.Equals("FileGroupDescriptorW"))
+                if (format.Equals("FileContents")) continue;
+                if (format.Equals("FileGroupDescriptorW"))
                 {
                     // The data is a FILEGROUPDESCRIPTORW: the item count, then the descriptors.
-                    var stream = dataObject.GetData(v) as System.IO.MemoryStream;
+                    var stream = dataObject.GetData(format) as System.IO.MemoryStream;
                     if (stream == null) break;
-                    byte[] b = new byte[stream.Length];
-                    stream.Read(b, 0, b.Length);
+                    byte[] bytes = new byte[stream.Length];
+                    stream.Read(bytes, 0, bytes.Length);
                     stream.Close();
-                    var mx = new FILEDESCRIPTORW();
-                    var size = Marshal.SizeOf(mx);
-                    if (b.Length < 4 + size) break;
+                    var descriptor = new FILEDESCRIPTORW();
+                    var size = Marshal.SizeOf(descriptor);
+                    if (bytes.Length < 4 + size) break;
                     var ptr = Marshal.AllocHGlobal(size);
-                    Marshal.Copy(b, 4, ptr, size);
-                    mx = (FILEDESCRIPTORW)Marshal.PtrToStructure(ptr, mx.GetType());
+                    Marshal.Copy(bytes, 4, ptr, size);
+                    descriptor = (FILEDESCRIPTORW)Marshal.PtrToStructure(ptr, descriptor.GetType());
                     Marshal.FreeHGlobal(ptr);
                     break;
                 }
