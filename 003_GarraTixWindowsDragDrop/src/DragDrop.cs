@@ -213,7 +213,7 @@ namespace GarraTix.Windows.DragDrop
         /// <returns>The property value to return.</returns>
         public static object GetDragSourceHandler(DependencyObject obj)
 		{
-			return (object)obj.GetValue(DragSourceHandlerProperty);
+			return obj.GetValue(DragSourceHandlerProperty);
 		}
         /// <summary>
         /// Sets the value of the attached <see cref="DragSourceHandler"/> property
@@ -239,7 +239,7 @@ namespace GarraTix.Windows.DragDrop
         /// </summary>
         public static object GetDropTargetHandler(DependencyObject obj)
 		{
-			return (object)obj.GetValue(DropTargetHandlerProperty);
+			return obj.GetValue(DropTargetHandlerProperty);
 		}
         /// <summary>
         /// Sets the value of the <see cref="DropTargetHandler"/> attached property
@@ -470,7 +470,7 @@ namespace GarraTix.Windows.DragDrop
         /// </summary>
         public static object GetDragOverHandler(DependencyObject obj)
 		{
-			return (object)obj.GetValue(DragOverHandlerProperty);
+			return obj.GetValue(DragOverHandlerProperty);
 		}
         /// <summary>
         /// Sets the <see cref="DragOverHandler"/> attached property value
@@ -523,7 +523,7 @@ namespace GarraTix.Windows.DragDrop
         /// </summary>
         public static object GetDropTargetVisualFeedbackHandler(DependencyObject obj)
 		{
-			return (object)obj.GetValue(DropTargetVisualFeedbackHandlerProperty);
+			return obj.GetValue(DropTargetVisualFeedbackHandlerProperty);
 		}
         /// <summary>
         /// Sets the <see cref="DropTargetVisualFeedbackHandler"/> attached property value
@@ -549,7 +549,7 @@ namespace GarraTix.Windows.DragDrop
         /// </summary>
         public static object GetDragSourceVisualFeedbackDefaultTemplate(DependencyObject obj)
 		{
-			return (object)obj.GetValue(DragSourceVisualFeedbackDefaultTemplateProperty);
+			return obj.GetValue(DragSourceVisualFeedbackDefaultTemplateProperty);
 		}
         /// <summary>
         /// Sets the <see cref="DragSourceVisualFeedbackDefaultTemplate"/> attached property value

@@ -25,7 +25,7 @@ namespace GarraTix.Windows.DragDrop
             _dragdropWindow.Top = 0;
             _dragdropWindow.Height = 768;
             _dragdropWindow.Width = 1366;
-            var brush = Brushes.Yellow as Brush;
+            Brush brush = Brushes.Yellow;
             if (_dragdropWindow.Background != brush)
             {
                 _dragdropWindow.Background = brush;

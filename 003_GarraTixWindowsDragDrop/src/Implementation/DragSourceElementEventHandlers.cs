@@ -44,15 +44,15 @@ namespace GarraTix.Windows.DragDrop.Implementation
                 if(sender is ItemsControl)
                 {
                     ItemsControl itemsControl = (ItemsControl)sender;
-                    UIElement dependencyObject = itemsControl.GetItemContainer((UIElement)e.OriginalSource);
+                    UIElement itemContainer = itemsControl.GetItemContainer((UIElement)e.OriginalSource);
 
-                    if (dependencyObject != null)
+                    if (itemContainer != null)
                     {
-                        var ic = ItemsControl.ItemsControlFromItemContainer(dependencyObject);
+                        var ic = ItemsControl.ItemsControlFromItemContainer(itemContainer);
                         if(ic != null)
                         {
                             var panel = ic.ItemsSource == null ? ic.Items : null;
-                            var item = ic.ItemContainerGenerator.ItemFromContainer(dependencyObject as DependencyObject);
+                            var item = ic.ItemContainerGenerator.ItemFromContainer(itemContainer);
 
                             var selectedItems = itemsControl.GetSelectedItems().Cast<object>();
                             var firstSelected = selectedItems.Count() <= 1 ? Enumerable.Repeat(item, 1) : null;

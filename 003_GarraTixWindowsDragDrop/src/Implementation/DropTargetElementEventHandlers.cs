@@ -339,17 +339,11 @@ namespace GarraTix.Windows.DragDrop.Implementation
         private static IDropTargetDataInfo HandleDropTargetDragOver(TargetDropElementInfo info, DragEventArgs e)
         {
             var currentElement = info.Element;
-            IDropTargetDataInfo dropDataInfo = null;
-
-            dropDataInfo = new DropTargetDataInfo(_dragDropInfo, e, currentElement);
-            if (_dragDropInfo != null)
-            {
-                dropDataInfo = new DropTargetDataInfo(_dragDropInfo, e, currentElement);
-            }
+            DropTargetDataInfo dropDataInfo = new DropTargetDataInfo(_dragDropInfo, e, currentElement);
             // Insertion data is attached before OnDragOver so the handler can use the target
             // index; it is null outside an ItemsControl.
             var insertionInfo = GetInsertionData(currentElement, e);
-            ((DropTargetDataInfo)dropDataInfo).InsertionInfo = insertionInfo;
+            dropDataInfo.InsertionInfo = insertionInfo;
 
             if (info.DropHandler != null)
             {
@@ -408,11 +402,9 @@ namespace GarraTix.Windows.DragDrop.Implementation
         /// </summary>
         private static void ShowInsertionAdorner(UIElement dropElement, IDropTargetDataInfo dropDataInfo, DragEventArgs e)
         {
-            var element = dropElement;
-            if (element is ItemsControl)
+            if (dropElement is ItemsControl)
             {
-                var itemsControl = element as ItemsControl;
-                var itemContainerGenerator = itemsControl.ItemContainerGenerator;
+                var itemsControl = dropElement as ItemsControl;
                 var itemCount = itemsControl.Items.Count;
 
                 if (itemCount > 0)
@@ -424,8 +416,7 @@ namespace GarraTix.Windows.DragDrop.Implementation
                         itemsPresenter = itemsControl.GetVisualDescendent<ScrollContentPresenter>();
                     }
 
-                    var itemsOwner = itemsPresenter;
-                    Point pt = e.GetPosition(itemsOwner);
+                    Point pt = e.GetPosition(itemsPresenter);
                     // A point left of or above the items presenter lies outside the items area, so
                     // the drop is refused and no marker is drawn.
                     if (pt.X < 0 || pt.Y < 0)
@@ -544,15 +535,13 @@ namespace GarraTix.Windows.DragDrop.Implementation
                 {
                     itemsPresenter = itemsControl.GetVisualDescendent<ScrollContentPresenter>();
                 }
-                var itemsOwner = itemsPresenter;
-                Point pt = e.GetPosition(itemsOwner);
+                Point pt = e.GetPosition(itemsPresenter);
                 if (pt.X < 0 || pt.Y < 0)
                 {
                     e.Effects = DragDropEffects.None;
                     return null;
                 }
 
-                var itemContainerGenerator = itemsControl.ItemContainerGenerator;
                 var itemContainer = itemsControl.GetItemContainerAt(e.GetPosition(itemsControl)) as FrameworkElement;
                 if (itemContainer != null)
                 {
@@ -560,7 +549,7 @@ namespace GarraTix.Windows.DragDrop.Implementation
                     Point pos = e.GetPosition(itemContainer);
                     bool hasVerticalOrientation = (itemsControl.ItemContainerGenerator.ContainerFromIndex(0) as FrameworkElement).HasVerticalOrientation();
                     bool isInFirstHalf = itemContainer.IsInFirstHalf(pos, hasVerticalOrientation);
-                    var insertionInfo = new DropTargetInsertionInfo { IsInFirstHalf = isInFirstHalf, HasVerticalOrientation = hasVerticalOrientation, ItemContainer = itemContainer, AdornedElement = itemsOwner };
+                    var insertionInfo = new DropTargetInsertionInfo { IsInFirstHalf = isInFirstHalf, HasVerticalOrientation = hasVerticalOrientation, ItemContainer = itemContainer, AdornedElement = itemsPresenter };
                     insertionInfo.DropItemIndex = index;
                     if (index == 0)
                     {
@@ -577,7 +566,7 @@ namespace GarraTix.Windows.DragDrop.Implementation
                             insertionInfo.DropItemIndex++;
                         }
                     }
-                    return insertionInfo as DropTargetInsertionInfo;
+                    return insertionInfo;
                 }
             }
             return null;
