@@ -23,14 +23,14 @@ namespace GarraTix.IO.FileMonitor
 		/// Only one watcher per instance; a second call throws instead of attaching the handlers
 		/// twice.
 		/// </summary>
-		public void StartMonitoring(FileSystemWatcherEx.NewChangesAvailableHandler handler, FileSystemWatcherEx.PathAvailabilityChangedHandler _watcher_PathAvailabilityChanged)
+		public void StartMonitoring(FileSystemWatcherEx.NewChangesAvailableHandler handler, FileSystemWatcherEx.PathAvailabilityChangedHandler pathAvailabilityChangedHandler)
 		{
 			if (_watcher == null)
 			{
 				_watcher = new FileSystemWatcherEx(this);
 
 				_watcher.NewChangesAvailable += handler;
-				_watcher.PathAvailabilityChanged += _watcher_PathAvailabilityChanged;
+				_watcher.PathAvailabilityChanged += pathAvailabilityChangedHandler;
 			}
 			else
 			{

@@ -96,7 +96,7 @@ namespace GarraTix.IO.FileMonitor
                 {
                     _isStopped = true;
 
-                    Thread workerThread1 = new Thread(() =>
+                    Thread workerThread = new Thread(() =>
                     {
                         try
                         {
@@ -109,8 +109,8 @@ namespace GarraTix.IO.FileMonitor
                         {
                         }
                     });
-                    workerThread1.IsBackground = true;
-                    workerThread1.Start();
+                    workerThread.IsBackground = true;
+                    workerThread.Start();
                 }
             }
         }
