@@ -269,20 +269,20 @@ namespace StatusBarEx
         /// Stops any typing or fade countdown still running so a new message replaces the old one
         /// immediately, then restarts the ten-second countdown from zero.
         /// </summary>
-        public void Display(string text, BitmapSource bs, Color color1)
+        public void Display(string text, BitmapSource icon, Color glowColor)
         {
             if (CharTimer.IsEnabled) CharTimer.Stop();
             if (TextTimer.IsEnabled) TextTimer.Stop();
             
             textToShow = text;
             Text = text;
-            ImageSource = bs;
-            InnerRadialGlowColor = color1;
+            ImageSource = icon;
+            InnerRadialGlowColor = glowColor;
             // The outer glow uses the same hue with zero alpha, so the radial glow fades to
             // transparent.
-            Color color2 = color1;
-            color2.A = 0;
-            OuterRadialGlowColor = color2;
+            Color outerGlowColor = glowColor;
+            outerGlowColor.A = 0;
+            OuterRadialGlowColor = outerGlowColor;
             IsLightOn = true;
             IsTextVisible = true;
 
@@ -294,18 +294,18 @@ namespace StatusBarEx
         /// <summary>
         /// Text starts empty so CharTimer_Tick can grow it from the first character of textToShow.
         /// </summary>
-        private void Display_Animate(string text, BitmapSource bs, Color color1)
+        private void Display_Animate(string text, BitmapSource icon, Color glowColor)
         {
             CharTimer.Stop();
             TextTimer.Stop();
 
             textToShow = text;
             Text = string.Empty;
-            ImageSource = bs;
-            InnerRadialGlowColor = color1;
-            var color2 = color1;
-            color2.A = 0;
-            OuterRadialGlowColor = color2;
+            ImageSource = icon;
+            InnerRadialGlowColor = glowColor;
+            var outerGlowColor = glowColor;
+            outerGlowColor.A = 0;
+            OuterRadialGlowColor = outerGlowColor;
             IsLightOn = true;
             IsTextVisible = true;
 
