@@ -63,9 +63,7 @@ namespace ShellLib
         {
             // Both folders and files are enumerated so that ShouldShow sees every item and does
             // all the filtering itself.
-            uint flag = SHCONTF_FOLDERS | SHCONTF_NONFOLDERS;
-
-            pgrfFlags = flag;
+            pgrfFlags = SHCONTF_FOLDERS | SHCONTF_NONFOLDERS;
             return S_OK;
         }
     }

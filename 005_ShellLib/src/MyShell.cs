@@ -20,8 +20,7 @@ namespace ShellLib
 
         public static void OpenFile(string filePath)
         {
-            ShellExecute execute;
-            execute = new ShellExecute();
+            ShellExecute execute = new ShellExecute();
             execute.Verb = "open";
             execute.Path = filePath;
             execute.Execute();
@@ -34,8 +33,7 @@ namespace ShellLib
 
         public static void ExploreFolder(string folderPath)
         {
-            ShellExecute execute;
-            execute = new ShellExecute();
+            ShellExecute execute = new ShellExecute();
             execute.Verb = "explore";
             execute.Path = folderPath;
             execute.Execute();
@@ -49,7 +47,7 @@ namespace ShellLib
             // shell reads it to know which layout it was given.
             sei.cbSize = (uint)Marshal.SizeOf(sei);
             sei.lpFile = path;
-            sei.nShow = 1;
+            sei.nShow = ShellExecute.SW_SHOWNORMAL;
             // INVOKEIDLIST makes the shell run the verb through the item's context menu, which is
             // where the "properties" verb comes from.
             sei.fMask = SEE_MASK_INVOKEIDLIST | SEE_MASK_UNICODE;

@@ -7,7 +7,7 @@ namespace ShellLib
 {
     public class ShellExecute
     {
-        private const int SW_SHOWNORMAL = 1;
+        internal const int SW_SHOWNORMAL = 1;
 
         public string Verb;
         public string Path;
