@@ -316,10 +316,10 @@ namespace Cherry.Wpf.CustomGridView
             {
                 for (Int32 i = 0; i < VisualTreeHelper.GetChildrenCount(headerRowPresenter); i++)
                 {
-                    GridViewColumnHeader treeviewitem = VisualTreeHelper.GetChild(headerRowPresenter, i) as GridViewColumnHeader;
-                    if (treeviewitem != null && treeviewitem.Column == column)
+                    GridViewColumnHeader columnHeader = VisualTreeHelper.GetChild(headerRowPresenter, i) as GridViewColumnHeader;
+                    if (columnHeader != null && columnHeader.Column == column)
                     {
-                        return treeviewitem;
+                        return columnHeader;
                     }
                 }
             }

@@ -58,8 +58,6 @@ namespace Cherry.Wpf.CustomGridView
 			{
 				GridView myGridView = sender as GridView;
 
-				GridViewExtensionInfo oldInfo = e.OldValue as GridViewExtensionInfo;
-
 				GridViewExtensionInfo newInfo = e.NewValue as GridViewExtensionInfo;
 
 				// The behavior stored before is disposed, and the new one goes into
@@ -117,8 +115,6 @@ namespace Cherry.Wpf.CustomGridView
 			if (sender is GridView)
 			{
 				GridView myGridView = sender as GridView;
-
-				GridViewModel oldGridViewModel = e.OldValue as GridViewModel;
 
 				GridViewModel newGridViewModel = e.NewValue as GridViewModel;
 
@@ -248,8 +244,6 @@ namespace Cherry.Wpf.CustomGridView
 			if (sender is ListView)
 			{
 				bool newValue = (bool)e.NewValue;
-
-				bool oldValue = (bool)e.OldValue;
 
 				ListView listView = (ListView)sender;
 
