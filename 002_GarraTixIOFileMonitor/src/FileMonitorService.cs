@@ -75,7 +75,7 @@ namespace GarraTix.IO.FileMonitor
                             _info.StartMonitoring(NewChangesAvailableHandler, PathAvailabilityChangedHandler);
                     }
                 }
-                catch (Exception ex)
+                catch (Exception)
                 {
                 }
             });
@@ -105,7 +105,7 @@ namespace GarraTix.IO.FileMonitor
                                 _info.Dispose();
                             }
                         }
-                        catch (Exception ex)
+                        catch (Exception)
                         {
                         }
                     });

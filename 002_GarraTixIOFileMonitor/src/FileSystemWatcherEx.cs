@@ -76,7 +76,7 @@ namespace GarraTix.IO.FileMonitor
                         currentExists = true;
                     }
                 }
-                catch (Exception ex)
+                catch (Exception)
                 {
                 }
                 // The subscriber is notified only on a transition, not on every tick.
